@@ -1,0 +1,8 @@
+/// <summary>
+/// Player-left message.
+/// </summary>
+public class C_out{
+    public string t;
+    public int p;
+    public string n;
+}
