@@ -21,7 +21,11 @@ public class InitSocket : MonoBehaviour
     /// stays.
     /// </summary>
     public static bool _instance;
-    private readonly IPEndPoint _ipEndPoint = new IPEndPoint(IPAddress.Parse("203.0.113.10"), 52020);
+    /// <summary>
+    /// The game server's address and port.
+    /// </summary>
+    public string serverIp = "203.0.113.10";
+    public int serverPort = 52020;
     public GameObject tip;
     public bool turnScene = false;
     private GameObject ca;
@@ -60,7 +64,7 @@ public class InitSocket : MonoBehaviour
         }
         //重建socket客户端，并且服务器通信
         clientSocket = new AsyncTcpSession();
-        clientSocket.Connect(_ipEndPoint);
+        clientSocket.Connect(new IPEndPoint(IPAddress.Parse(serverIp), serverPort));
         //监听客户端是否关闭
         clientSocket.Closed += ClientSocketOnClosed;
         //建立连接
