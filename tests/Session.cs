@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The scripts keep static state and the engine stand-in is one per process: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// A game started by the example host, with the scripts' static state as a new process has it; its
+// commands are the host's.
+public sealed class Session : IDisposable
+{
+    public readonly StringWriter Output = new StringWriter();
+    private readonly TextWriter console = Console.Out;
+
+    public Session(params string[] commands)
+    {
+        Global.AllPlayerData.Clear();
+        Global.mySelf = null;
+        Global.isLeft = Global.isRight = false;
+        Global.isMove = true;
+        Global.OtherPlayerNum = 0;
+        InitSocket._instance = OtherPlayerEnter._instance = false;
+        UnityEngine.Random.InitState(7);
+        Console.SetOut(Output);
+        Host.Start();
+        Run(commands);
+    }
+
+    public void Run(params string[] commands)
+    {
+        foreach (string command in commands) Host.Command(command);
+    }
+
+    public static string Label(string path)
+    {
+        GameObject label = GameObject.Find(path);
+        return label.GetComponent<TextMesh>()?.text ?? label.GetComponent<Text>().text;
+    }
+
+    public void Dispose()
+    {
+        Host.Stop();
+        Engine.Reset();
+        Console.SetOut(console);
+    }
+}
