@@ -218,9 +218,18 @@ namespace UnityEngine
             frame = 0;
         }
 
-        internal static List<GameObject> Objects() => roots.SelectMany(Tree).ToList();
+        internal static List<GameObject> Objects()
+        {
+            List<GameObject> all = new List<GameObject>();
+            roots.ForEach(root => AddTree(all, root));
+            return all;
+        }
 
-        private static IEnumerable<GameObject> Tree(GameObject g) => new[] { g }.Concat(g.transform.children.SelectMany(c => Tree(c.gameObject)));
+        private static void AddTree(List<GameObject> all, GameObject g)
+        {
+            all.Add(g);
+            g.transform.children.ForEach(child => AddTree(all, child.gameObject));
+        }
 
         private static List<MonoBehaviour> Behaviours() => Objects().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
 
