@@ -17,21 +17,25 @@ public class GameController : MonoBehaviour {
     // Use this for initialization
     void Start()
     {
+        // 每局开始时加入四个模拟玩家，id 2 到 5
+        for (int id = 2; id <= 5; id++)
+        {
+            GameObject.Find("playerRoom").GetComponent<OtherPlayerEnter>().OtherLoginSuccessSim(Global.NameTable[Random.Range(0, Global.NameTable.Length)], id);
+        }
     }
     // Update is called once per frame
     void Update()
     {
         total += Time.deltaTime;
         // The countdown moves one whole second at a time, so the clock can only run slow, never
-        // fast.
-        if (total >= 1)
+        // fast. It stops at 00:00.
+        if (total >= 1 && s > 0)
         {
             total = 0;
             s--;
             // For example, s = 299 shows "04:59".
             time.text = string.Format("剩余时间 {0:d2}:{1:d2}", (s / 60), (s % 60));
-            // This runs on every tick once s reaches 0, so the end-of-game steps repeat each
-            // second until the scene changes.
+            // The tick that reaches 0 ends the round; the end-of-game steps run once.
             if (s <= 0 )
             {
                 // 游戏结束
