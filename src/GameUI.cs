@@ -93,10 +93,12 @@ public class GameUI : MonoBehaviour {
 
     public void ReGame()
     {
-        // Player state is wiped before the scene reloads so the new round starts with no scores.
+        // Player state is wiped before the scene reloads so the new round starts with no scores;
+        // the local player stays on the leaderboard.
         Global.AllPlayerData.Clear();
         Global.mySelf.greenHatNum = 0;
         Global.mySelf.hatNum = 0;
+        Global.AllPlayerData.Add(Global.mySelf.gameId, Global.mySelf);
         Global.isMove = true;
         GameObject.Find("map").GetComponent<GameController>().ResetTime();
         GameObject.Find("HatController").GetComponent<HatController>().GetHatDictionary().Clear();
