@@ -166,7 +166,7 @@ public class OtherPlayerController : MonoBehaviour {
 										//拥有帽子数量+1
 										if(kvp2.Value.gameId.ToString() == gameObject.name){
 												//更新姓名显示
-												UpdateOtherPlayer (kvp2.Value.nickName,kvp2.Value.gameId, kvp2.Value.hatNum + 1, kvp2.Value.greenHatNum, 0f, 0f);
+												UpdateOtherPlayer (kvp2.Value.nickName,kvp2.Value.gameId, ++kvp2.Value.hatNum, kvp2.Value.greenHatNum, 0f, 0f);
 										}
 								}
 
