@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -26,6 +27,12 @@ public sealed class Session : IDisposable
         Console.SetOut(Output);
         Host.Start();
         Run(commands);
+    }
+
+    // Entered the game as bob, in its first frames.
+    public static Session Playing(params string[] commands)
+    {
+        return new Session(new[] { "frames 3", "type NameInputField bob", "click EnterGame", "frames 2" }.Concat(commands).ToArray());
     }
 
     public void Run(params string[] commands)
