@@ -10,6 +10,9 @@ public class Menu : MonoBehaviour {
 		public GameObject bg;
 
 		void Start () {
+				//绑定登录消息
+				InitDelegate.LoginDel = null;
+				InitDelegate.LoginDel += LoginSuccess;
 				//设置背景，排行榜可视，背景不可/可视
 				Color origin = bg.GetComponent<Image> ().color;
 
