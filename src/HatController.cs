@@ -19,6 +19,9 @@ public class HatController : MonoBehaviour {
     // Use this for initialization
     void Start()
     {
+        //绑定帽子消息
+        InitDelegate.CreateHatDel = null;
+        InitDelegate.CreateHatDel += CreateHat;
     }
 
     // Update is called once per frame
