@@ -23,6 +23,8 @@ public class PlayerController : MonoBehaviour {
 				//添加用来储存绿色帽子的数量
 				drawGreenhatNum = new List<GameObject> ();
 				hatController = GameObject.Find ("HatController").GetComponent<HatController> ();
+				socket = GameObject.Find ("InitSocket").GetComponent<InitSocket> ();
+				StartCoroutine (SyncMyPos ());
 				//initplayer
 				InitPlayerUI ();
 		}
@@ -105,6 +107,9 @@ public class PlayerController : MonoBehaviour {
 						// 0.13 per frame, so speed depends on frame rate.
 						if(leftHit.transform == null || leftHit.transform && leftHit.transform.tag != "red_a"){
 								gameObject.GetComponent<SpriteRenderer> ().flipX = true;
+								if (!ISLeft) {
+										ChangeTarget (true);
+								}
 								ISLeft = true;
 								gameObject.transform.localPosition = new Vector3 (gameObject.transform.localPosition.x - 0.13f, gameObject.transform.localPosition.y, gameObject.transform.localPosition.z);
 						}
@@ -115,6 +120,9 @@ public class PlayerController : MonoBehaviour {
 						playerBoxCollider2D.enabled = true;
 						if(rightHit.transform == null || rightHit.transform && rightHit.transform.tag != "red_a"){
 								gameObject.GetComponent<SpriteRenderer>().flipX = false;
+								if (ISLeft) {
+										ChangeTarget (false);
+								}
 								ISLeft = false;
 								gameObject.transform.localPosition = new Vector3 (gameObject.transform.localPosition.x + 0.13f, gameObject.transform.localPosition.y, gameObject.transform.localPosition.z);
 						}
