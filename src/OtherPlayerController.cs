@@ -16,10 +16,7 @@ public class OtherPlayerController : MonoBehaviour {
 		// Use this for initialization
 		void Start () {
 				Global.OtherPlayerNum++;
-				// Assigning null before subscribing drops earlier handlers, so only the most
-				// recently started controller receives jump and move messages.
-				InitDelegate.PlayerJumpDel = null;
-				InitDelegate.PlayerMoveDel = null;
+				// Every controller subscribes, and unsubscribes in OnDestroy.
 				InitDelegate.PlayerJumpDel += OtherPlayerJump;
 				InitDelegate.PlayerMoveDel += OtherPlayerMove;
 				hatController = GameObject.Find ("HatController").GetComponent<HatController> ();
@@ -179,5 +176,7 @@ public class OtherPlayerController : MonoBehaviour {
 		//当销毁时 减少人数
 		void OnDestroy(){
 				Global.OtherPlayerNum--;
+				InitDelegate.PlayerJumpDel -= OtherPlayerJump;
+				InitDelegate.PlayerMoveDel -= OtherPlayerMove;
 		}
 }
