@@ -144,8 +144,7 @@ public class OtherPlayerEnter : MonoBehaviour {
 				otherPlayerObject.GetComponent<OtherPlayerController> ().UpdateOtherPlayer (nickname, id, hNum, gNum, x, y);
 				otherPlayer.Add (id, otherPlayerObject);
 				Player p = new Player ();
-				// Stored counts start at 0 whatever hNum and gNum were passed.
-				p.InitPlayer (nickname, id,0,0);
+				p.InitPlayer (nickname, id,hNum,gNum);
 				AddPlayer(id,p);
 		}
 
@@ -153,7 +152,8 @@ public class OtherPlayerEnter : MonoBehaviour {
 		public void ExitSuccess(string msg){
 				C_login login = JsonMapper.ToObject<C_login> (msg);
 				int id = login.p;
-				// Unknown ids are ignored; the AllPlayerData entry is kept.
+				// The departed player leaves AllPlayerData too; an unknown id is otherwise ignored.
+				Global.AllPlayerData.Remove(id);
 				if(otherPlayer.ContainsKey(id)){
 						//判断字典中是否存在该玩家,有就执行删除操作
 						GameObject go = otherPlayer[id]; 
@@ -176,8 +176,8 @@ public class OtherPlayerEnter : MonoBehaviour {
 						time = gotime.GetComponent<Text>();
 				}
 				if(time){
-						// r is shown as minutes:seconds without zero padding; 125 displays as 2:5.
-						time.text = "剩余时间："+(info.r/60)+":"+info.r%60;
+						// r is shown as minutes:seconds, the seconds with two digits; 125 displays as 2:05.
+						time.text = "剩余时间："+(info.r/60)+":"+(info.r%60).ToString("d2");
 				}
 
 				foreach(InfoMsgSub info2 in info.i){
