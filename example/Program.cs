@@ -156,9 +156,7 @@ public static class Host
                     thrown.gameObject.SendMessage("OnTriggerEnter2D", PlayerObject(words[1]).GetComponent<Collider2D>());
                     break;
                 case "send":
-                    Server.Send(line.Trim().Substring(4).Trim());
-                    // The client reads on its own thread: give the frame time to arrive.
-                    Thread.Sleep(100);
+                    Send(line.Trim().Substring(4).Trim());
                     break;
                 case "show":
                     Show();
@@ -172,6 +170,26 @@ public static class Host
         {
             Console.WriteLine(e.InnerException ?? e);
         }
+    }
+
+    // The game-server stand-in sends the messages in one write.
+    public static void Send(params string[] messages)
+    {
+        // SuperSocket.ClientEngine 0.9.0 loses a connect that completes at once, as one to 127.0.0.1 now
+        // and then does: that session never connects. Such a session is connected again first.
+        InitSocket socket = Object.FindObjectsOfType<InitSocket>().FirstOrDefault();
+        for (int wait = 1; socket && socket.GetSocket().LocalEndPoint == null && wait <= 500; wait++)
+        {
+            Thread.Sleep(10);
+            if (wait % 100 == 0)
+            {
+                socket.ReConnect();
+                Thread.Sleep(50);
+            }
+        }
+        Server.Send(messages);
+        // The client reads on its own thread: give the frames time to arrive.
+        Thread.Sleep(100);
     }
 
     private static void Show()
