@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -24,6 +25,8 @@ public sealed class Session : IDisposable
         Global.OtherPlayerNum = 0;
         InitSocket._instance = OtherPlayerEnter._instance = false;
         UnityEngine.Random.InitState(7);
+        // The tests run on pool threads and wait there; the client's socket callbacks need pool threads too.
+        ThreadPool.SetMinThreads(8, 8);
         Console.SetOut(Output);
         Host.Start();
         Run(commands);
