@@ -206,9 +206,11 @@ public static class Host
         }
         foreach (Component p in Object.FindObjectsOfType<PlayerController>().Concat<Component>(Object.FindObjectsOfType<OtherPlayerController>()))
         {
-            Console.WriteLine("  " + p.name + " at (" + p.transform.position.x.ToString("0.##") + ", " + p.transform.position.y.ToString("0.##") + ")");
+            Console.WriteLine("  " + p.name + " at (" + p.transform.position.x.ToString("0.##") + ", " + p.transform.position.y.ToString("0.##") + ") facing "
+                + (p.GetComponent<SpriteRenderer>().flipX ? "left" : "right") + ", last animation " + (p.GetComponent<Animator>().trigger ?? "none"));
         }
-        Console.WriteLine("  hats in the world: " + Object.FindObjectsOfType<hatGameobject>().Count(h => !h.isCast && h.transform.parent == null));
+        hatGameobject[] hats = Object.FindObjectsOfType<hatGameobject>().Where(h => h.transform.parent == null).ToArray();
+        Console.WriteLine("  hats in the world: " + hats.Count(h => !h.isCast) + ", thrown and flying: " + hats.Count(h => h.isCast));
         foreach (string frame in Server.Received())
         {
             Console.WriteLine("  server got " + frame);
