@@ -176,7 +176,9 @@ namespace UnityEngine
                 Application.loadedLevelName = level;
                 Scenes[level]();
             }
-            foreach (MonoBehaviour b in Behaviours())
+            // Behaviours added during Start are not started, so they wait for the next frame either way.
+            List<MonoBehaviour> behaviours = Behaviours();
+            foreach (MonoBehaviour b in behaviours)
             {
                 if (!b.started && Runs(b))
                 {
@@ -184,7 +186,7 @@ namespace UnityEngine
                     Call(b, "Start");
                 }
             }
-            foreach (MonoBehaviour b in Behaviours())
+            foreach (MonoBehaviour b in behaviours)
             {
                 if (b.started && Runs(b)) Call(b, "Update");
             }
