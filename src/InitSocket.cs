@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.IO;
@@ -31,9 +33,13 @@ public class InitSocket : MonoBehaviour
     private GameObject ca;
     /// <summary>
     /// Filled from the socket callback and emptied in Update, so handlers run on Unity's main
-    /// thread.
+    /// thread; a ConcurrentQueue, as the two threads use it at once.
     /// </summary>
-    private readonly Queue<KeyValuePair<string, string>> msg = new Queue<KeyValuePair<string, string>>();
+    private readonly ConcurrentQueue<KeyValuePair<string, string>> msg = new ConcurrentQueue<KeyValuePair<string, string>>();
+    /// <summary>
+    /// 上次读取中未收完的包，接在下次读取的前面
+    /// </summary>
+    private byte[] rest = new byte[0];
     private AsyncTcpSession clientSocket;
     // Use this for initialization
     void Start()
@@ -63,6 +69,7 @@ public class InitSocket : MonoBehaviour
             clientSocket = null;
         }
         //重建socket客户端，并且服务器通信
+        rest = new byte[0];
         clientSocket = new AsyncTcpSession();
         clientSocket.Connect(new IPEndPoint(IPAddress.Parse(serverIp), serverPort));
         //监听客户端是否关闭
@@ -143,12 +150,14 @@ public class InitSocket : MonoBehaviour
 
         //有效数据一定要截取
         byte[] b=SubByte(msgBytes, byteOffset, byteCount);
+        b = rest.Concat(b).ToArray();
         // Every packet is a 4-byte length followed by that many bytes of JSON.
         ByteBuffer buffer = new ByteBuffer(b);
         int count = b.Length;
         //直到将该消息中所包含的消息全部读完
         if (count <= 4) {
             Debug.Log("哪里来的消息,fuck1");
+            rest = b;
             return;
         }
         // 不管收到的消息是沾包还是多包，这段字节流中总能读取出个完整的包头和包体，直到每条消息读取完毕
@@ -158,10 +167,10 @@ public class InitSocket : MonoBehaviour
             // count now holds only the bytes left after the header.
             count -= 4; // 除去开头的四个消息长度字节
 
-            // A body that is not fully in this read is not handled and the rest of the read is
-            // discarded.
+            // A body that is not fully in this read is kept, from its length on, for the next read.
             if (requestLength > count)
             {
+                rest = SubByte(b, b.Length - count - 4, count + 4);
                 return;
             }
 
@@ -177,7 +186,7 @@ public class InitSocket : MonoBehaviour
                 string type = ctype.t;
                 if (type == null)
                 {
-                    return;
+                    continue;
                 }
                 //将消息放入消息队列中
                 msg.Enqueue(new KeyValuePair<string, string>(type, response));
@@ -191,6 +200,7 @@ public class InitSocket : MonoBehaviour
                 Debug.Log("哪里来的消息,fuck2");
             }
         }
+        rest = SubByte(b, b.Length - count, count);
         buffer.Close();
     }
     /// <summary>
@@ -283,7 +293,7 @@ public class InitSocket : MonoBehaviour
         {
             return;
         }
-        KeyValuePair<string, string> mMsg = msg.Dequeue();
+        msg.TryDequeue(out KeyValuePair<string, string> mMsg);
         switch (mMsg.Key)
         {
             case "finish":
