@@ -38,10 +38,13 @@ public class HatController : MonoBehaviour {
             {
                 return;
             }
+            // Local ids and server ids share this dictionary: ids the server has taken are skipped.
+            while (hatDictionary.ContainsKey(id))
+            {
+                id++;
+            }
             GameObject hatobj = Instantiate(hat, new Vector3(Random.Range(-30f, 30f), Random.Range(-30f, 30f)), Quaternion.identity) as GameObject;
             hatobj.transform.name = string.Empty + id;
-            // Local ids and server ids share this dictionary; Add throws if an id is already
-            // present.
             hatDictionary.Add(id,hatobj);
             id++;
         }
@@ -61,7 +64,12 @@ public class HatController : MonoBehaviour {
             //创建帽子
             GameObject h = Instantiate(hat, new Vector3((float)hatObj.x, (float)hatObj.y, -5), Quaternion.identity) as GameObject;
             h.transform.name = string.Empty + hatID;
-            hatDictionary.Add(hatID, h);
+            // 已有同id的帽子时，以服务器的帽子替换它
+            if (hatDictionary.ContainsKey(hatID))
+            {
+                Destroy(hatDictionary[hatID]);
+            }
+            hatDictionary[hatID] = h;
         }
         else
         {
