@@ -57,10 +57,14 @@ public class GameServer
         }
     }
 
-    // Sends the messages in one write, once a client has connected (it waits up to 5 s for one).
+    // Sends the messages in one write.
     public void Send(params string[] messages)
     {
-        for (int i = 0; client == null && i < 500; i++) Thread.Sleep(10);
+        Write(Frames(messages));
+    }
+
+    public static byte[] Frames(params string[] messages)
+    {
         MemoryStream frames = new MemoryStream();
         BinaryWriter writer = new BinaryWriter(frames);
         foreach (string message in messages)
@@ -69,7 +73,14 @@ public class GameServer
             writer.Write(body.Length);
             writer.Write(body);
         }
-        client.GetStream().Write(frames.ToArray());
+        return frames.ToArray();
+    }
+
+    // Writes the bytes once a client has connected (it waits up to 5 s for one).
+    public void Write(byte[] bytes)
+    {
+        for (int i = 0; client == null && i < 500; i++) Thread.Sleep(10);
+        client.GetStream().Write(bytes);
     }
 
     // The frames received since the last call.

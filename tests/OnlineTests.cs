@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
@@ -52,6 +53,15 @@ public class OnlineTests
         session.Run("send {\"t\":\"hat\",\"h\":1000,\"p\":8,\"x\":0}", "frames 2");
         Assert.True(hat == null);
         Assert.False(GameObject.Find("HatController").GetComponent<HatController>().GetHatDictionary().ContainsKey(1000));
+
+        // The server's ids can be ones the client has spawned (1) or will spawn (30).
+        session.Run("send {\"t\":\"hat\",\"h\":1,\"x\":5,\"y\":6}", "send {\"t\":\"hat\",\"h\":30,\"x\":7,\"y\":8}", "frames 200");
+        Dictionary<int, GameObject> hats = GameObject.Find("HatController").GetComponent<HatController>().GetHatDictionary();
+        Assert.Equal(new Vector3(5, 6, -5), hats[1].transform.position);
+        Assert.Equal(new Vector3(7, 8, -5), hats[30].transform.position);
+        Assert.Equal(51, hats.Count);
+        Assert.Single(Object.FindObjectsOfType<hatGameobject>(), h => h.name == "1");
+        Assert.DoesNotContain("Exception", session.Output.ToString());
     }
 
     [Fact]
@@ -100,5 +110,15 @@ public class OnlineTests
         Host.Send("not json", "{\"t\":\"hat\",\"h\":1001,\"x\":1,\"y\":1}", "{\"t\":\"hat\",\"h\":1002,\"x\":2,\"y\":2}");
         session.Run("frames 3");
         Assert.True(GameObject.Find("HatController").GetComponent<HatController>().GetHatDictionary().Keys.Intersect(new[] { 1001, 1002 }).Count() == 2);
+
+        // Frames split inside a length and inside a body.
+        byte[] frames = GameServer.Frames("{\"t\":\"hat\",\"h\":1003,\"x\":3,\"y\":3}", "{\"t\":\"hat\",\"h\":1004,\"x\":4,\"y\":4}");
+        foreach (System.Range part in new[] { ..2, 2..20, 20..37, 37.. })
+        {
+            Host.Server.Write(frames[part]);
+            Thread.Sleep(100);
+        }
+        session.Run("frames 3");
+        Assert.True(GameObject.Find("HatController").GetComponent<HatController>().GetHatDictionary().Keys.Intersect(new[] { 1003, 1004 }).Count() == 2);
     }
 }
