@@ -30,7 +30,7 @@ public class InitSocket : MonoBehaviour
     public int serverPort = 52020;
     public GameObject tip;
     public bool turnScene = false;
-    private GameObject ca;
+    private GameObject bg;
     /// <summary>
     /// Filled from the socket callback and emptied in Update, so handlers run on Unity's main
     /// thread; a ConcurrentQueue, as the two threads use it at once.
@@ -54,7 +54,7 @@ public class InitSocket : MonoBehaviour
         //设置帧率
         Application.targetFrameRate = 30;
         StartClient();
-        ca = GameObject.Find("Image");
+        bg = GameObject.Find("Image");
     }
     /// <summary>
     /// 开始socket连接
@@ -220,9 +220,9 @@ public class InitSocket : MonoBehaviour
         // the receiver reads.
         writeBuffer.WriteInt(bytes.Length);
         writeBuffer.WriteString(message);
-        byte[] ten = writeBuffer.ToBytes();
+        byte[] packet = writeBuffer.ToBytes();
         writeBuffer.Close();
-        clientSocket.Send(ten, 0, ten.Length);
+        clientSocket.Send(packet, 0, packet.Length);
     }
 
     /// <summary>  
@@ -305,11 +305,11 @@ public class InitSocket : MonoBehaviour
             case "login":
                 // LoginDel fires only when an object named Image exists in the scene;
                 // OtherLoginDel fires for every login.
-                if (!ca)
+                if (!bg)
                 {
-                    ca = ca = GameObject.Find("Image");
+                    bg = GameObject.Find("Image");
                 }
-                if (ca)
+                if (bg)
                 {
                     Debug.LogWarning("登录成功 = " + mMsg.Value);
                     //登录成功消息
