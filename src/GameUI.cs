@@ -166,7 +166,7 @@ public class GameUI : MonoBehaviour {
         {
             UnityEngine.Vector3 pos = player.transform.localPosition;
             // z = -5 puts the thrown hat at the same depth as hats created from server messages.
-            GameObject hat = Instantiate(HatGameObject, new UnityEngine.Vector3(pos.x, pos.y + 1, -5), UnityEngine.Quaternion.identity) as GameObject;
+            GameObject hat = Instantiate(HatGameObject, new UnityEngine.Vector3(pos.x, pos.y + 1, -5), UnityEngine.Quaternion.identity);
             hat.GetComponent<PolygonCollider2D>().isTrigger = true;
             // Throws in the direction the sprite faces: left when it is flipped, right otherwise.
             if (player.GetComponent<SpriteRenderer>().flipX)
@@ -205,7 +205,7 @@ public class GameUI : MonoBehaviour {
             }
             else
             {
-                ob = Instantiate(RankListItem) as GameObject;
+                ob = Instantiate(RankListItem);
                 // The row is named after the player who first filled it, but later refreshes may
                 // show other players in that row.
                 ob.name = item.Key.ToString();

@@ -43,7 +43,7 @@ public class HatController : MonoBehaviour {
             {
                 id++;
             }
-            GameObject hatobj = Instantiate(hat, new Vector3(Random.Range(-30f, 30f), Random.Range(-30f, 30f)), Quaternion.identity) as GameObject;
+            GameObject hatobj = Instantiate(hat, new Vector3(Random.Range(-30f, 30f), Random.Range(-30f, 30f)), Quaternion.identity);
             hatobj.transform.name = string.Empty + id;
             hatDictionary.Add(id,hatobj);
             id++;
@@ -62,7 +62,7 @@ public class HatController : MonoBehaviour {
         if (hatObj.x != 0)
         {
             //创建帽子
-            GameObject h = Instantiate(hat, new Vector3((float)hatObj.x, (float)hatObj.y, -5), Quaternion.identity) as GameObject;
+            GameObject h = Instantiate(hat, new Vector3((float)hatObj.x, (float)hatObj.y, -5), Quaternion.identity);
             h.transform.name = string.Empty + hatID;
             // 已有同id的帽子时，以服务器的帽子替换它
             if (hatDictionary.ContainsKey(hatID))

@@ -26,18 +26,18 @@ public class InitMap : MonoBehaviour {
         // bottom (y = -32.5) walls.
         for (int i = 0; i < 100; i ++ )
         {
-            GameObject map1 = Instantiate(mapPre[0], new Vector3(i*0.65f - 32.5f, 32.5f, 0), Quaternion.identity) as GameObject;
+            GameObject map1 = Instantiate(mapPre[0], new Vector3(i*0.65f - 32.5f, 32.5f, 0), Quaternion.identity);
             map1.transform.parent = map;
-            map1 = Instantiate(mapPre[0], new Vector3(i * 0.65f - 32.5f, -32.5f, 0), Quaternion.identity) as GameObject;
+            map1 = Instantiate(mapPre[0], new Vector3(i * 0.65f - 32.5f, -32.5f, 0), Quaternion.identity);
             map1.transform.parent = map;
         }
         // The same run along y forms the right and left walls at x = ±32.5.
         for (int i = 0; i < 100; i++)
         {
 
-            GameObject map1 = Instantiate(mapPre[0], new Vector3(32.5f, i * 0.65f - 32.5f, 0), Quaternion.identity) as GameObject;
+            GameObject map1 = Instantiate(mapPre[0], new Vector3(32.5f, i * 0.65f - 32.5f, 0), Quaternion.identity);
             map1.transform.parent = map;
-            map1 = Instantiate(mapPre[0], new Vector3(-32.5f, i * 0.65f - 32.5f, 0), Quaternion.identity) as GameObject;
+            map1 = Instantiate(mapPre[0], new Vector3(-32.5f, i * 0.65f - 32.5f, 0), Quaternion.identity);
             map1.transform.parent = map;
         }
     }

@@ -64,9 +64,9 @@ public class OtherPlayerController : MonoBehaviour {
 				}
 				//超过上限时使用最后一种颜色
 				if (t_head < 5) {
-						gameObject.GetComponent<SpriteRenderer> ().material.color = (Color)Global.pc [t_head];
+						gameObject.GetComponent<SpriteRenderer> ().material.color = Global.pc [t_head];
 				} else {
-						gameObject.GetComponent<SpriteRenderer> ().material.color = (Color)Global.pc [5];
+						gameObject.GetComponent<SpriteRenderer> ().material.color = Global.pc [5];
 				}
 				
 		}

@@ -65,9 +65,9 @@ public class PlayerController : MonoBehaviour {
 				}
 				//超过上限时使用最后一种颜色
 				if(t_head<5){
-						gameObject.GetComponent<SpriteRenderer>().material.color =(Color)Global.pc[t_head];
+						gameObject.GetComponent<SpriteRenderer>().material.color = Global.pc[t_head];
 				}else{
-						gameObject.GetComponent<SpriteRenderer>().material.color =(Color)Global.pc[5];
+						gameObject.GetComponent<SpriteRenderer>().material.color = Global.pc[5];
 				}
 		}
 		public void UpdateMySelf(string nickName,int id,int hNum,int gNum,float x,float y){
