@@ -151,7 +151,7 @@ public class GameUI : MonoBehaviour {
         CanJump = false;
         // Restarts the cooldown from this jump.
         LastTime = Time.time;
-        player.GetComponent<Rigidbody2D>().AddForce(new UnityEngine.Vector2(0, 800));
+        player.GetComponent<Rigidbody2D>().AddForce(new Vector2(0, 800));
         player.GetComponent<Animator>().SetTrigger("jump");
     }
 
@@ -164,18 +164,18 @@ public class GameUI : MonoBehaviour {
         // UpdateMySelf.
         if (Global.mySelf.hatNum > 0)
         {
-            UnityEngine.Vector3 pos = player.transform.localPosition;
+            Vector3 pos = player.transform.localPosition;
             // z = -5 puts the thrown hat at the same depth as hats created from server messages.
-            GameObject hat = Instantiate(HatGameObject, new UnityEngine.Vector3(pos.x, pos.y + 1, -5), UnityEngine.Quaternion.identity);
+            GameObject hat = Instantiate(HatGameObject, new Vector3(pos.x, pos.y + 1, -5), Quaternion.identity);
             hat.GetComponent<PolygonCollider2D>().isTrigger = true;
             // Throws in the direction the sprite faces: left when it is flipped, right otherwise.
             if (player.GetComponent<SpriteRenderer>().flipX)
             {
-                hat.GetComponent<Rigidbody2D>().AddForce(UnityEngine.Vector2.left * 500);
+                hat.GetComponent<Rigidbody2D>().AddForce(Vector2.left * 500);
             }
             else
             {
-                hat.GetComponent<Rigidbody2D>().AddForce(UnityEngine.Vector2.right * 500);
+                hat.GetComponent<Rigidbody2D>().AddForce(Vector2.right * 500);
             }
             hat.GetComponent<hatGameobject>().isCast = true;
             player.GetComponent<PlayerController>().UpdateMySelf(Global.mySelf.nickName, Global.mySelf.gameId, Global.mySelf.hatNum - 1, Global.mySelf.greenHatNum, 0, 0);
