@@ -69,8 +69,7 @@ public class GameUI : MonoBehaviour {
         // Assumes ToDictionary keeps the sorted order, so First() is the player with the most hats
         // received.
         Dictionary<int, Player> pairs = ordDic.ToDictionary(o => o.Key, o => o.Value);
-        string overStr = "玩家【<color=green>" + pairs.First().Value.nickName + "</color>】被戴了【<color=red>" + pairs.First().Value.greenHatNum + "</color>】顶原谅之帽\n<color=green>已经成了一道绿光</color>";
-        OverStr.text = overStr;
+        OverStr.text = "玩家【<color=green>" + pairs.First().Value.nickName + "</color>】被戴了【<color=red>" + pairs.First().Value.greenHatNum + "</color>】顶原谅之帽\n<color=green>已经成了一道绿光</color>";
         int winId = pairs.First().Key;
         if (winId == Global.mySelf.gameId)
         {

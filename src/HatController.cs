@@ -75,7 +75,6 @@ public class HatController : MonoBehaviour {
         {
             C_HatPickScuuess scuuess = JsonMapper.ToObject<C_HatPickScuuess>(msg);
             int hid = scuuess.h;
-            int pid = scuuess.p;
             //是否存在此帽子
             if (hatDictionary.ContainsKey(hid))
             {
