@@ -87,12 +87,12 @@ public class OtherPlayerController : MonoBehaviour {
 								gameObject.GetComponent<SpriteRenderer> ().flipX = false;
 				IsLeft =false;
 						}else if(action == "throw"){
-								Vector3 vetor3 = gameObject.transform.localPosition;
+								Vector3 vector3 = gameObject.transform.localPosition;
 								if(hat == null) {
 										hat = Resources.Load<GameObject> ("hat-sheet0");
 								}
 
-								GameObject hatGameobject = Instantiate (hat, new Vector3 (vetor3.x, vetor3.y + 1, -5), Quaternion.identity);
+								GameObject hatGameobject = Instantiate (hat, new Vector3 (vector3.x, vector3.y + 1, -5), Quaternion.identity);
 								hatGameobject.GetComponent<PolygonCollider2D> ().isTrigger = true;
 								if (IsLeft) {
 										hatGameobject.GetComponent<Rigidbody2D> ().AddForce (Vector2.left * 500);
@@ -117,12 +117,12 @@ public class OtherPlayerController : MonoBehaviour {
 				}
 		}
 		public void CastHat(){
-				Vector3 vetor3 = gameObject.transform.localPosition;
+				Vector3 vector3 = gameObject.transform.localPosition;
 				if(hat == null) {
 						hat = Resources.Load<GameObject> ("hat-sheet0");
 				}
 
-				GameObject hatGameobject = Instantiate (hat, new Vector3 (vetor3.x, vetor3.y + 1, -5), Quaternion.identity);
+				GameObject hatGameobject = Instantiate (hat, new Vector3 (vector3.x, vector3.y + 1, -5), Quaternion.identity);
 				hatGameobject.GetComponent<PolygonCollider2D> ().isTrigger = true;
 				if (IsLeft) {
 						hatGameobject.GetComponent<Rigidbody2D> ().AddForce (Vector2.left * 500);
